@@ -7,35 +7,33 @@ namespace Mivanix.H22.Bcrctl
     public class BarcodeReader{
 
         /// <summary>
-        /// Explicit layout mirrors the native settings block byte for byte, so every offset and the
-        /// 1660-byte total must stay in step with the driver. Strings are UTF-16 on Windows CE, so
-        /// the 260-char beep path fills offsets 20 to 540 (20 + 260*2).
+        /// Sequential layout with Pack = 4 mirrors the native settings block byte for byte, so every
+        /// offset and the 1660-byte total must stay in step with the driver. Strings are UTF-16 on
+        /// Windows CE, so the 260-char beep path fills offsets 20 to 540 (20 + 260*2).
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Size = 1660)]
+        [StructLayout(LayoutKind.Sequential, Pack = 4, CharSet = CharSet.Unicode, Size = 1660)]
         public struct BCR_SETTINGS //ref bcrctl.h
         {
-            [FieldOffset(0)] public uint dwPowerStatus;
-            [FieldOffset(4)] public uint dwTriggerKeyState;
-            [FieldOffset(8)] public uint dwTriggerKey;
-            [FieldOffset(12)] public uint dwOutputMode;
-            [FieldOffset(16)] public uint dwBuzzerVolume;
-            [FieldOffset(20)]
+            public uint dwPowerStatus;
+            public uint dwTriggerKeyState;
+            public uint dwTriggerKey;
+            public uint dwOutputMode;
+            public uint dwBuzzerVolume;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
             public String szBeepFile;
-            [FieldOffset(540)] public uint dwVibratorState;
-            [FieldOffset(544)] public uint dwSuffixChar;
+            public uint dwVibratorState;
+            public uint dwSuffixChar;
             /// <summary>
             /// Six uint fields make 24 bytes, so ReadOptions ends at 572, where ReadableCode
             /// starts.
             /// </summary>
-            [FieldOffset(548)] public BCR_READ_OPTIONS ReadOptions;
-            [FieldOffset(572)] public BarcodeDecoder.BCR_READABLE_CODES ReadableCode;
-            [FieldOffset(588)][MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)] public BarcodeReader.BCR_CODE_OPTIONS[] CodeOptions;
+            public BCR_READ_OPTIONS ReadOptions;
+            public BarcodeDecoder.BCR_READABLE_CODES ReadableCode;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)] public BarcodeReader.BCR_CODE_OPTIONS[] CodeOptions;
             /// <summary>
-            /// 256 UTF-16 chars take 512 bytes (1120 to 1632), and the struct is padded out to the
-            /// declared 1660.
+            /// 256 UTF-16 chars take 512 bytes (1148 to 1660), right after the 20 code option
+            /// entries (588 + 20*28), and end the 1660-byte block.
             /// </summary>
-            [FieldOffset(1120)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
             public String szAdditonalCommands;
         }
