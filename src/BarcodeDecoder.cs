@@ -1066,7 +1066,7 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwReserved==6);
+					return (_codeOption.dwSpecialOptions==6);
 				}
                 set
 				{
@@ -1360,9 +1360,9 @@ namespace Mivanix.H22.Bcrctl
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions=2;
+						_codeOption.dwTransmitCD=2;
 					else
-						_codeOption.dwSpecialOptions=1;
+						_codeOption.dwTransmitCD=1;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1388,9 +1388,9 @@ namespace Mivanix.H22.Bcrctl
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions=2;
+						_codeOption.dwTransmitCD=2;
 					else
-						_codeOption.dwSpecialOptions=1;
+						_codeOption.dwTransmitCD=1;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1416,9 +1416,9 @@ namespace Mivanix.H22.Bcrctl
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions=2;
+						_codeOption.dwTransmitCD=2;
 					else
-						_codeOption.dwSpecialOptions=1;
+						_codeOption.dwTransmitCD=1;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1428,8 +1428,8 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					// Special options hold a single code, so writing 7 or 8 here replaces any
-					// other special-option value set through this class.
+					// TransmitAI alone uses the special-options field in this class, with 7 for off
+					// and 8 for on.
 					return (_codeOption.dwSpecialOptions==8);
 				}
 				set

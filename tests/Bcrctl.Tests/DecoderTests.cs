@@ -165,5 +165,24 @@ namespace Bcrctl.Tests
 			Assert.Equal(8u, Entry(BarcodeReader.SYMBOLOGY_ID.CODE_GS1_DATABAR).dwSpecialOptions);
 			Assert.Equal(5u, Entry(BarcodeReader.SYMBOLOGY_ID.CODE_UPC_A).dwTransmitCD);
 		}
+
+		[Fact]
+		public void CodeOptionsReadBackFromTheFieldTheyWrite()
+		{
+			foreach (bool value in new[] { true, false })
+			{
+				decoder.Code2of5.CheckSpace = value;
+				decoder.Code11.TransmitCD = value;
+				decoder.KoreanPostalAuthority.TransmitCD = value;
+				decoder.GS1Databar.TransmitCD = value;
+				Assert.Equal((value, value, value, value),
+					(decoder.Code2of5.CheckSpace, decoder.Code11.TransmitCD, decoder.KoreanPostalAuthority.TransmitCD, decoder.GS1Databar.TransmitCD));
+			}
+			Assert.Equal(5u, Entry(BarcodeReader.SYMBOLOGY_ID.CODE_2OF5_SCODE).dwSpecialOptions);
+
+			decoder.GS1Databar.TransmitAI = true;
+			decoder.GS1Databar.TransmitCD = true;
+			Assert.True(decoder.GS1Databar.TransmitAI);
+		}
 	}
 }
