@@ -100,7 +100,6 @@ static size_t g_cbLine;
 static size_t g_dwDataOffset;
 
 /* Where reading of the labels file stands, and which file that was. */
-static char *g_szLabelsPath;
 static struct stat g_stLabels;
 static long g_lLabelsPos;
 
@@ -347,9 +346,7 @@ static BOOL ReadNextLabel(void)
 		fclose(f);
 		return FALSE;
 	}
-	if (g_szLabelsPath == NULL || strcmp(szPath, g_szLabelsPath) != 0 || !SameFile(&st, &g_stLabels)) {
-		free(g_szLabelsPath);
-		g_szLabelsPath = strdup(szPath);
+	if (!SameFile(&st, &g_stLabels)) {
 		g_stLabels = st;
 		g_lLabelsPos = 0;
 	}
