@@ -680,10 +680,11 @@ namespace Mivanix.H22.Bcrctl
 		{
 			// ScanEventArgs is created only when a handler is attached. With no subscribers the
 			// decoded data is never fetched from the driver.
-			if(_dataHandler!=null)
+			ScanEventHandler handler=_dataHandler;
+			if(handler!=null)
 			{
 				ScanEventArgs e=new ScanEventArgs();
-				_dataHandler(this, e);
+				handler(this, e);
 			}
 		}
 
