@@ -779,17 +779,17 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					// For boolean options, the driver code 2 means on and 1 means off. Any other
-					// code reads as false.
-					return (_codeOption.dwTransmitCD==2);
+					// For boolean options, only the driver's on code (here BCR_TRANSMIT_CD) reads as
+					// true. Any other code reads as false.
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -809,15 +809,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -851,15 +851,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwCheckDigit==2);
+					return (_codeOption.dwCheckDigit==(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_CHECK_DIGIT);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwCheckDigit=2;
+						_codeOption.dwCheckDigit=(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_CHECK_DIGIT;
 					else
-						_codeOption.dwCheckDigit=1;
+						_codeOption.dwCheckDigit=(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_NOT_CHECK_DIGIT;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -869,15 +869,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -887,15 +887,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitSTSP ==2);
+					return (_codeOption.dwTransmitSTSP ==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITSTSP.BCR_TRANSMIT_STSP);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitSTSP =2;
+						_codeOption.dwTransmitSTSP =(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITSTSP.BCR_TRANSMIT_STSP;
 					else
-						_codeOption.dwTransmitSTSP =1;
+						_codeOption.dwTransmitSTSP =(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITSTSP.BCR_NOT_TRANSMIT_STSP;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -905,15 +905,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwSpecialOptions ==2 );
+					return (_codeOption.dwSpecialOptions ==(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_ENABLE_CONCATENATION );
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions =2;
+						_codeOption.dwSpecialOptions =(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_ENABLE_CONCATENATION;
 					else
-						_codeOption.dwSpecialOptions =1;
+						_codeOption.dwSpecialOptions =(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_DISABLE_CONCATENATION;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -948,15 +948,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwCheckDigit==2);
+					return (_codeOption.dwCheckDigit==(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_CHECK_DIGIT);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwCheckDigit=2;
+						_codeOption.dwCheckDigit=(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_CHECK_DIGIT;
 					else
-						_codeOption.dwCheckDigit=1;
+						_codeOption.dwCheckDigit=(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_NOT_CHECK_DIGIT;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -966,15 +966,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1001,15 +1001,15 @@ namespace Mivanix.H22.Bcrctl
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					// Unlike the 1/2 pairs, this option uses 3 for off and 4 for on in the
 					// special-options field.
-					return (_codeOption.dwSpecialOptions==4);
+					return (_codeOption.dwSpecialOptions==(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_ENABLE_CHECK_GAP);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions= 4;
+						_codeOption.dwSpecialOptions= (uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_ENABLE_CHECK_GAP;
 					else
-						_codeOption.dwSpecialOptions= 3;
+						_codeOption.dwSpecialOptions= (uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_DISABLE_CHECK_GAP;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1031,15 +1031,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwCheckDigit==2);
+					return (_codeOption.dwCheckDigit==(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_CHECK_DIGIT);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwCheckDigit=2;
+						_codeOption.dwCheckDigit=(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_CHECK_DIGIT;
 					else
-						_codeOption.dwCheckDigit=1;
+						_codeOption.dwCheckDigit=(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_NOT_CHECK_DIGIT;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1049,15 +1049,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1067,15 +1067,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwSpecialOptions==6);
+					return (_codeOption.dwSpecialOptions==(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_D2OF5_CHECK_SPACE);
 				}
                 set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions =6;
+						_codeOption.dwSpecialOptions =(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_D2OF5_CHECK_SPACE;
 					else
-						_codeOption.dwSpecialOptions =5;
+						_codeOption.dwSpecialOptions =(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_D2OF5_NOT_CHECK_SPACE;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
             
@@ -1111,15 +1111,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1204,15 +1204,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1248,15 +1248,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwSpecialOptions ==2 );
+					return (_codeOption.dwSpecialOptions ==(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_ENABLE_CONCATENATION );
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions =2;
+						_codeOption.dwSpecialOptions =(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_ENABLE_CONCATENATION;
 					else
-						_codeOption.dwSpecialOptions =1;
+						_codeOption.dwSpecialOptions =(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_DISABLE_CONCATENATION;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1276,15 +1276,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwCheckDigit==2);
+					return (_codeOption.dwCheckDigit==(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_CHECK_DIGIT);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwCheckDigit=2;
+						_codeOption.dwCheckDigit=(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_CHECK_DIGIT;
 					else
-						_codeOption.dwCheckDigit=1;
+						_codeOption.dwCheckDigit=(uint)BarcodeReader.BCR_CODE_OPTIONS_CHECKDIGIT.BCR_NOT_CHECK_DIGIT;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1294,15 +1294,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1312,15 +1312,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwSpecialOptions ==2 );
+					return (_codeOption.dwSpecialOptions ==(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_ENABLE_CONCATENATION );
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions =2;
+						_codeOption.dwSpecialOptions =(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_ENABLE_CONCATENATION;
 					else
-						_codeOption.dwSpecialOptions =1;
+						_codeOption.dwSpecialOptions =(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_DISABLE_CONCATENATION;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1355,15 +1355,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1383,15 +1383,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1411,15 +1411,15 @@ namespace Mivanix.H22.Bcrctl
 				get
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
-					return (_codeOption.dwTransmitCD==2);
+					return (_codeOption.dwTransmitCD==(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwTransmitCD=2;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_TRANSMIT_CD;
 					else
-						_codeOption.dwTransmitCD=1;
+						_codeOption.dwTransmitCD=(uint)BarcodeReader.BCR_CODE_OPTIONS_TRANSMITCD.BCR_NOT_TRANSMIT_CD;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
@@ -1431,15 +1431,15 @@ namespace Mivanix.H22.Bcrctl
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					// TransmitAI alone uses the special-options field in this class, with 7 for off
 					// and 8 for on.
-					return (_codeOption.dwSpecialOptions==8);
+					return (_codeOption.dwSpecialOptions==(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_TRANSMIT_AI);
 				}
 				set
 				{
 					BarcodeDecoder.BCRGetCodeOptions(ref _codeOption);
 					if(value)
-						_codeOption.dwSpecialOptions=8;
+						_codeOption.dwSpecialOptions=(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_TRANSMIT_AI;
 					else
-						_codeOption.dwSpecialOptions=7;
+						_codeOption.dwSpecialOptions=(uint)BarcodeReader.BCR_CODE_OPTIONS_SPECIALOPTIONS.BCR_NOT_TRANSMIT_AI;
 					BarcodeDecoder.BCRSetCodeOptions(ref _codeOption);
 				}
 			}
