@@ -210,7 +210,7 @@ namespace Mivanix.H22.Bcrctl
         /// </summary>
         private BCR_SETTINGS _BCRSetting; 
 
-        #region "CE Structures"
+        #region "CE Functions"
         [DllImport("bcrctl.dll")]
         private static extern bool BCRDisableTriggerKey();
 
@@ -317,11 +317,11 @@ namespace Mivanix.H22.Bcrctl
         {
             get
             {
-                UInt32 triggerKeyState = (UInt32)0;
+                UInt32 triggerKeyState = 0;
                 BCRGetTriggerKeyStatus(ref triggerKeyState);
                 // Only the exact ENABLE value counts as enabled. Any other value reported by the
                 // driver reads as false.
-                return (triggerKeyState == (uint)BCR_TRIGGER_STATUS.BCR_TRIGGER_ENABLE) ? true : false;
+                return triggerKeyState == (uint)BCR_TRIGGER_STATUS.BCR_TRIGGER_ENABLE;
             }
             set { if (value) BCREnableTriggerKey(); else BCRDisableTriggerKey(); }
         }
