@@ -15,15 +15,15 @@ namespace Mivanix.H22.Bcrctl
 
         public bool TakeSnapShot(string folderName, string fileName)
         {
-            string tmp = folderName;
+            string filePath = folderName;
             // A separator is added only when missing, so "\Temp" and "\Temp\" both give "\Temp\"
             // plus the file name.
-            if (!tmp.EndsWith(@"\"))
+            if (!filePath.EndsWith(@"\"))
             {
-                tmp += @"\";
+                filePath += @"\";
             }
-            tmp += fileName;
-            return BCRTakeSnapShot(tmp);
+            filePath += fileName;
+            return BCRTakeSnapShot(filePath);
         }
     }
 }
